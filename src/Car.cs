@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses Vehicle behaviour unchanged.
+/// </summary>
+public class Car : Vehicle
+{
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+/// <summary>
+/// Completes the level on the first Player entry, unless the level already failed.
+/// </summary>
+public class LevelEnd : MonoBehaviour
+{
+    bool levelCopleted;
+
+    void OnTriggerEnter2D(Collider2D col)
+    {
+        if (levelCopleted)
+            return;
+        if (Game.main.state == Game.LevelState.failed)
+            return;
+        if (col.tag == "Player")
+        {
+            levelCopleted = true;
+            HUD.main.ShowLevelComplete();
+            Game.main.CompleteLevel();
+        }
+    }
+}

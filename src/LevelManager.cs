@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no fields or behaviour of its own.
+/// </summary>
+public class LevelManager : MonoBehaviour {
+
+}
