@@ -61,7 +61,7 @@ public class GameManager : MonoBehaviour
     IEnumerator slowmotion(float _speed, float _time, float _transitionTime = -1)
     {
         float startSpeed = Time.timeScale;
-        audioSource.PlayOneShot(slowmoOut);
+        audioSource.PlayOneShot(slowmoIn);
         if (_transitionTime > 0)
         {
             float t = 0;

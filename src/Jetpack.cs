@@ -1,13 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-/// <summary>
-/// Force is the hit strength; point is where effects spawn.
-/// </summary>
-public interface IForceDamageable
-{
-    void TakeDamage(float force, Vector3 point, Vector3 forceVector);
-}
 public class Jetpack : MonoBehaviour , IForceDamageable
 {
     /// <summary>

@@ -1,26 +1,38 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public class Timer : MonoBehaviour {
+public class LevelTimer : MonoBehaviour {
+
+    public static LevelTimer main;
 
     Text text;
 
     public float remainingTime;
 
     bool counted;
+
+    bool started;
     
 	void Awake ()
     {
+        main = this;
         text = GetComponent<Text>();
 	}
 
     float maxDealy = 0.05f;
+
+    public void StartDelay()
+    {
+        started = true;
+    }
+
     /// <summary>
-    /// Counts down once. At zero it shows "0" and calls LevelCompleted once, guarded by counted.
+    /// Counts down once, from StartDelay on; until then it counts nothing. At zero it shows "0" and
+    /// calls LevelCompleted once, guarded by counted.
     /// </summary>
     void Update()
     {
-        if (counted)
+        if (counted || !started)
             return;
 
         remainingTime -= Time.deltaTime;
