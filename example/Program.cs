@@ -23,7 +23,7 @@ public static class Program
             var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0) continue;
             try { Do(words); }
-            catch (Exception e) when (!(e is TargetInvocationException)) { Console.WriteLine("? " + e.Message); }
+            catch (Exception e) { Console.WriteLine("? " + e.Message); }
             Status();
         }
         // As the engine does when a game quits.
