@@ -56,9 +56,9 @@ public class CameraMove : MonoBehaviour
                 currentSmoothness = smoothness;
             }
 
-        // Above its original size the camera shrinks back by sizeIncreaseTime per second; below
-        // it, it snaps back.
-        if (cam.orthographicSize > originalSize)
+        // Once the target is inside the box, a camera above its original size shrinks back by
+        // sizeIncreaseTime per second; below it, it snaps back.
+        if (targetIsInScreen && cam.orthographicSize > originalSize)
             cam.orthographicSize -= Time.deltaTime * sizeIncreaseTime;
         else
         if (cam.orthographicSize < originalSize)
@@ -76,6 +76,7 @@ public class CameraMove : MonoBehaviour
             targetIsInScreen = false;
             // Zero here arms the catch-up ease that fires when the target comes back inside.
             additionalLerp = 0;
+            lerping = false;
             Vector3 newPos = new Vector3(target.position.x, target.position.y, transform.position.z);
 
             if (useBouncesX)

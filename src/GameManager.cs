@@ -103,7 +103,9 @@ public class GameManager : MonoBehaviour
     {
         if (!gameEnded)
         {
-            // Normal speed stops slow motion from stretching the 4-second wait in endGame.
+            // Stopping slow motion and going back to normal speed keeps it from stretching the
+            // 4-second wait in endGame.
+            StopCoroutine("slowmotion");
             Time.timeScale = 1f;
             // StartCoroutine runs up to the first yield at once, so gameEnded is set before this
             // returns.

@@ -24,7 +24,7 @@ public class RockProjectile : MonoBehaviour {
 
     bool isDead = false;
 
-	void Awake()
+	void Start()
     {
         explosionCollider = GetComponent<CircleCollider2D>();
         rb = GetComponent<Rigidbody2D>();

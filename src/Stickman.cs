@@ -107,15 +107,16 @@ public class Stickman : MonoBehaviour
     void Start ()
     {
         // Polls once a second after a 3 second delay instead of every frame; falling below
-        // minYPosition zeroes health without changing state, so the event can fire on every check.
+        // minYPosition zeroes health and sets the state to dead, so the event fires once.
         InvokeRepeating("CheckHeight", 3, 1);
     }
 
     void CheckHeight()
     {
-        if (rootBone.position.y < minYPosition)
+        if (state != StickmanState.dead && rootBone.position.y < minYPosition)
         {
             health = 0;
+            state = StickmanState.dead;
 
             if (OnPlayerDeath != null) OnPlayerDeath();
         }
@@ -222,7 +223,7 @@ public class Stickman : MonoBehaviour
             }
 
             /// Если перестали дотрагиваться, то запускается удар
-            if (Input.touches[0].phase == TouchPhase.Ended &&
+            if (state == StickmanState.waitKick && Input.touches[0].phase == TouchPhase.Ended &&
                 currentEnergy >= maxEnergy && !UIManager.ui.isHoveredOnGrab)
             {
                 // Kick strength is the same |sin| shown on the bar, from 0 to 1, so it never
@@ -241,9 +242,8 @@ public class Stickman : MonoBehaviour
         {
             for (int i = 0; i < grabStickmanParts.Length; i++)
             {
-                // Stops at the first part that already holds a joint, so later parts are not
-                // checked this frame.
-                if (grabConnections[i]) break;
+                // A part that already holds a joint is skipped; the other parts are still checked.
+                if (grabConnections[i]) continue;
 
                 var pos = grabStickmanParts[i].FindChild("GrabPoint");
                 var stickBody = Physics2D.OverlapCircle(pos.position, grabRadius, grabMask);

@@ -29,12 +29,12 @@ public class Vehicle : MonoBehaviour, IVehicle
 
     void Update()
     {
-        // Motor is only updated while there is input, so the wheels keep the last speed after
-        // release.
+        // Without input the motors are set to speed 0, so the wheels stop driving after release.
         if (Input.GetAxis("Horizontal") != 0)
         {
             Move(motorSpeed * Input.GetAxis("Horizontal"));
         }
+        else Move(0);
     }
 
     public void Move(float speed)

@@ -146,9 +146,11 @@ public class HazardTests
     public void RocketSteersToItsTargetDamagesItExplodesAndIsGone()
     {
         var target = RocketRange(0, 3, 1);
-        Engine.Run(1.05f);
+        Engine.Find<RocketLauncher>().transform.position = new Vector3(-5, 0, 0);
+        Engine.Run(1.3f);
         var rocket = Engine.Find<RockProjectile>();
         Assert.Same(target.transform, rocket.target);
+        Assert.True(rocket.transform.right.y > 0.1f);
         for (int i = 0; i < 400 && target.hits.Count == 0; i++) Engine.Frame(World.Step);
         Assert.Single(target.hits);
         Assert.True(target.hits[0] > 10);
@@ -277,19 +279,20 @@ public class HazardTests
     }
 
     [Fact]
-    public void CarInputDrivesEveryWheelMotorWhichKeepsItsSpeedAfterRelease()
+    public void CarInputDrivesEveryWheelMotorUntilRelease()
     {
         World.Level(2);
         var car = Engine.Find<Car>();
         Input.Press(KeyCode.LeftArrow);
         Engine.Frame(World.Step);
-        Input.Release(KeyCode.LeftArrow);
-        Engine.Run(0.5f);
         foreach (var wheel in car.wheels)
         {
             Assert.Equal(-car.motorSpeed, wheel.motor.motorSpeed);
             Assert.Equal(car.motorForce, wheel.motor.maxMotorTorque);
         }
+        Input.Release(KeyCode.LeftArrow);
+        Engine.Run(0.5f);
+        foreach (var wheel in car.wheels) Assert.Equal(0, wheel.motor.motorSpeed);
     }
 
     [Fact]
@@ -305,19 +308,23 @@ public class HazardTests
     }
 
     [Fact]
-    public void CameraMoveFollowsAFarTargetFasterThenEasesOntoIt()
+    public void CameraMoveFollowsAFarTargetFasterZoomedOutThenEasesOntoIt()
     {
         World.Level(1);
         var follow = Engine.Find<CameraMove>();
+        var camera = follow.GetComponent<Camera>();
+        float size = camera.orthographicSize;
         Engine.Run(0.5f);
         Assert.Equal(0, follow.transform.position.x);
         Engine.Find<Stickman>().rootBone.position = new Vector3(10, 0, 0);
         Engine.Run(0.2f);
         Assert.Equal(follow.smoothness / 4, follow.currentSmoothness);
         Assert.InRange(follow.transform.position.x, 0.5f, 3);
+        Assert.True(camera.orthographicSize > size);
         Engine.Run(20);
         Assert.True(follow.targetIsInScreen);
         Assert.InRange(follow.transform.position.x, 9, 10.01f);
+        Assert.Equal(size, camera.orthographicSize);
     }
 
     [Fact]

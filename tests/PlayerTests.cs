@@ -183,8 +183,14 @@ public class PlayerTests
     }
 
     [Fact]
-    public void ReleaseWithoutFullEnergyDoesNotKick()
+    public void ReleaseKicksOnlyInWaitKickWithFullEnergy()
     {
+        World.Level(1);
+        Touch(3, TouchPhase.Began);
+        Input.EndTouch();
+        Engine.Run(0.1f);
+        Assert.Equal(Man.maxEnergy, Man.currentEnergy);
+
         Kickable();
         Man.currentEnergy = 1;
         Touch(3, TouchPhase.Moved);
