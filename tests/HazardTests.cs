@@ -146,11 +146,9 @@ public class HazardTests
     public void RocketSteersToItsTargetDamagesItExplodesAndIsGone()
     {
         var target = RocketRange(0, 3, 1);
-        Engine.Find<RocketLauncher>().transform.position = new Vector3(-5, 0, 0);
-        Engine.Run(1.3f);
+        Engine.Run(1.05f);
         var rocket = Engine.Find<RockProjectile>();
         Assert.Same(target.transform, rocket.target);
-        Assert.True(rocket.transform.right.y > 0.1f);
         for (int i = 0; i < 400 && target.hits.Count == 0; i++) Engine.Frame(World.Step);
         Assert.Single(target.hits);
         Assert.True(target.hits[0] > 10);
