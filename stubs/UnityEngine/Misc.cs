@@ -67,7 +67,7 @@ namespace UnityEngine
         public static int screenWidth = 1280, screenHeight = 720;
         public float orthographicSize = 5;
 
-        public static Camera main => Engine.objects.Where(g => g.tag == "MainCamera" && g.activeInHierarchy && !g.inPrefab)
+        public static Camera main => Engine.objects.Where(g => g.tag == "MainCamera" && g.inScene)
             .Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c && c.enabled);
 
         public int pixelWidth => screenWidth;

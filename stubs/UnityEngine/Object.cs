@@ -53,6 +53,8 @@ namespace UnityEngine
         public bool activeSelf => active;
         internal bool activeInHierarchy => active && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
         internal bool inPrefab => transform.root.gameObject.prefab;
+        /// <summary>Active and not part of a prefab: it runs, is found and takes part in physics.</summary>
+        internal bool inScene => activeInHierarchy && !inPrefab;
 
         public void SetActive(bool value)
         {
@@ -90,7 +92,7 @@ namespace UnityEngine
         internal Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
 
         public static GameObject FindGameObjectWithTag(string tag) =>
-            Engine.objects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy && !g.inPrefab);
+            Engine.objects.FirstOrDefault(g => g.tag == tag && g.inScene);
     }
 
     public class Component : Object

@@ -147,7 +147,7 @@ namespace UnityEngine
         static readonly Vector2 gravity = new Vector2(0, -9.81f);
         internal static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
-        static IEnumerable<T> All<T>() where T : Component => Engine.objects.Where(g => g.activeInHierarchy && !g.inPrefab)
+        static IEnumerable<T> All<T>() where T : Component => Engine.objects.Where(g => g.inScene)
             .SelectMany(g => g.components.OfType<T>()).Where(c => c && (!(c is Behaviour b) || b.enabled)).ToList();
 
         internal static void Step(float dt)
