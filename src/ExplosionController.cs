@@ -8,7 +8,7 @@ public class ExplosionController : MonoBehaviour {
 	void Start () {
 		// Spawns the sound once, at spawn position; the instance is neither kept nor destroyed
 		// here.
-		Transform soundInstance = Instantiate(soundPrefab, transform.position, Quaternion.identity) as Transform;
+		Instantiate(soundPrefab, transform.position, Quaternion.identity);
 	}
 	
 }
