@@ -69,9 +69,9 @@ public class CameraMove : MonoBehaviour
 
         // The box spans followThresholdX of the screen width. At 1920 px and 0.3 that is 960 ±
         // 288, so 672 to 1248 px.
-        var leftTopWorld = new Vector2(cam.pixelWidth / 2f - (followThresholdX * cam.pixelWidth / 2f), cam.pixelHeight / 2f + (cam.pixelHeight * followThresholdY) / 2);
-        var rightBottomWorld = new Vector2(cam.pixelWidth / 2f + (followThresholdX * cam.pixelWidth / 2f), (cam.pixelHeight / 2f) - ((cam.pixelHeight * followThresholdY) / 2f));
-        if (screenPos.x < leftTopWorld.x || screenPos.x > rightBottomWorld.x || screenPos.y < rightBottomWorld.y || screenPos.y > leftTopWorld.y)
+        var leftTopScreen = new Vector2(cam.pixelWidth / 2f - (followThresholdX * cam.pixelWidth / 2f), cam.pixelHeight / 2f + (cam.pixelHeight * followThresholdY) / 2);
+        var rightBottomScreen = new Vector2(cam.pixelWidth / 2f + (followThresholdX * cam.pixelWidth / 2f), (cam.pixelHeight / 2f) - ((cam.pixelHeight * followThresholdY) / 2f));
+        if (screenPos.x < leftTopScreen.x || screenPos.x > rightBottomScreen.x || screenPos.y < rightBottomScreen.y || screenPos.y > leftTopScreen.y)
         {
             targetIsInScreen = false;
             // Zero here arms the catch-up ease that fires when the target comes back inside.
@@ -130,10 +130,10 @@ public class CameraMove : MonoBehaviour
         Gizmos.color = Color.red;
         var cam = GetComponent<Camera>();
 
-        var leftTopWorld = new Vector2(cam.pixelWidth / 2f - (followThresholdX * cam.pixelWidth / 2f), cam.pixelHeight / 2f + (cam.pixelHeight * followThresholdY) / 2);
-        var rightBottomWorld = new Vector2(cam.pixelWidth / 2f + (followThresholdX * cam.pixelWidth / 2f), (cam.pixelHeight / 2f) - ((cam.pixelHeight * followThresholdY) / 2f));
-        var lt = cam.ScreenToWorldPoint(new Vector3(leftTopWorld.x, leftTopWorld.y, 0));
-        var rb = cam.ScreenToWorldPoint(new Vector3(rightBottomWorld.x, rightBottomWorld.y, 0));
+        var leftTopScreen = new Vector2(cam.pixelWidth / 2f - (followThresholdX * cam.pixelWidth / 2f), cam.pixelHeight / 2f + (cam.pixelHeight * followThresholdY) / 2);
+        var rightBottomScreen = new Vector2(cam.pixelWidth / 2f + (followThresholdX * cam.pixelWidth / 2f), (cam.pixelHeight / 2f) - ((cam.pixelHeight * followThresholdY) / 2f));
+        var lt = cam.ScreenToWorldPoint(new Vector3(leftTopScreen.x, leftTopScreen.y, 0));
+        var rb = cam.ScreenToWorldPoint(new Vector3(rightBottomScreen.x, rightBottomScreen.y, 0));
         var desiredSize = new Vector3(rb.x - lt.x, rb.y - lt.y, 1);
         Gizmos.DrawCube(transform.position, desiredSize);
 
