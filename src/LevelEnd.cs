@@ -5,17 +5,17 @@ using UnityEngine;
 /// </summary>
 public class LevelEnd : MonoBehaviour
 {
-    bool levelCopleted;
+    bool levelCompleted;
 
     void OnTriggerEnter2D(Collider2D col)
     {
-        if (levelCopleted)
+        if (levelCompleted)
             return;
         if (Game.main.state == Game.LevelState.failed)
             return;
         if (col.tag == "Player")
         {
-            levelCopleted = true;
+            levelCompleted = true;
             HUD.main.ShowLevelComplete();
             Game.main.CompleteLevel();
         }

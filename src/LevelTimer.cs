@@ -19,7 +19,7 @@ public class LevelTimer : MonoBehaviour {
         text = GetComponent<Text>();
 	}
 
-    float maxDealy = 0.05f;
+    float maxDelay = 0.05f;
 
     public void StartDelay()
     {

@@ -65,7 +65,7 @@ public class RockProjectile : MonoBehaviour {
         Destroy(gameObject, 0.125f);
     }
 
-    void OnCollisionEnter2D(Collision2D colision)
+    void OnCollisionEnter2D(Collision2D collision)
     {
         // isDead blocks a second explosion during the 0.125 s before destroy.
         if (isDead) return;
@@ -78,7 +78,7 @@ public class RockProjectile : MonoBehaviour {
         {
             if (coll.GetComponent<IForceDamageable>() != null)
             {
-                coll.GetComponent<IForceDamageable>().TakeDamage(damage / Vector3.Distance(transform.position, colision.contacts[0].point), colision.contacts[0].point, transform.right);
+                coll.GetComponent<IForceDamageable>().TakeDamage(damage / Vector3.Distance(transform.position, collision.contacts[0].point), collision.contacts[0].point, transform.right);
             }
         }
 

@@ -56,7 +56,7 @@ public class Stickman : MonoBehaviour
     /// </summary>
     public bool canGrab;
 
-    private bool grabed;
+    private bool grabbed;
     /// <summary>
     /// Маска слоя, к которому можно прикреплять объекты
     /// </summary>
@@ -125,7 +125,7 @@ public class Stickman : MonoBehaviour
     void Update ()
     {
         if (state == StickmanState.dead) return;
-        ControllWithInput();
+        ControlWithInput();
 
         if (canGrab)
         {
@@ -185,7 +185,7 @@ public class Stickman : MonoBehaviour
     /// <summary>
     /// Управлние Stickman'ом (включая Kick и Move)
     /// </summary>
-    void ControllWithInput()
+    void ControlWithInput()
     {
         if (state == StickmanState.blocked) return;
 
